@@ -5,6 +5,11 @@ namespace ReportPro3 {
 		protected cMultiLineEdit oDCEdit;
 		protected cPushButton oCCOKBtn;
 		protected cPushButton oCCCancelBtn;
+		public PopupEditDlg(cWindow oOwner) : base(oOwner) {
+			oDCEdit = new cMultiLineEdit(this, null, 7, 7, 400, 200);
+			oCCOKBtn = new cPushButton(this, WindowSymbols._okbtn, 247, 214, 75, 25, "OK");
+			oCCCancelBtn = new cPushButton(this, WindowSymbols._cancelbtn, 332, 214, 75, 25, "Cancel");
+		}
 		public virtual string Data {
 			get { return oDCEdit.TextValue; }
 		}

@@ -27,15 +27,14 @@ namespace ReportPro3
 				oRDDRoot=AddItem2TreeView(oParent,"SQL Tables",0,0,"");
 				while (cTables != ""){
 					// nPoint is one past the comma index, or 0 when no ", " remains. For "A, B",
-					// IndexOf gives 1, so nPoint is 2, cName is "A" and the remainder is " B" with
-					// a leading space.
+					// IndexOf gives 1, so nPoint is 2, cName is "A" and the remainder is "B".
 					nPoint = cTables.IndexOf(", ", StringComparison.Ordinal) + 1;
 					if (nPoint == 0){
 						cName=cTables;
 						cTables="";
 					} else {
 						cName = cTables.Substring(0, nPoint - 1);
-						cTables = cTables.Substring(nPoint);
+						cTables = cTables.Substring(nPoint + 1);
 					}
 					oXRef=AddItem2TreeView(oRDDRoot,cName,4,nSection,cName);
 					AddChildrenTables2TreeView(nSection,oXRef,cName);
@@ -52,7 +51,7 @@ namespace ReportPro3
 					cTables="";
 				} else {
 					cName = cTables.Substring(0, nPoint - 1);
-					cTables = cTables.Substring(nPoint);
+					cTables = cTables.Substring(nPoint + 1);
 				}
 				oXRef=AddItem2TreeView(oParent,cName,4,nSection,cName);
 				AddChildrenTables2TreeView(nSection,oXRef,cName);
@@ -492,10 +491,9 @@ namespace ReportPro3
 				else if (nEditOption == 4)
 				{
 					oPopupEditDlg=new PopupEditDlg(this);
-					// The saved value is written to the report, but this branch does not call
-					// SetCellText, so the grid cell keeps its previous text.
 					if (oPopupEditDlg.InitParams(cText,cValue,cPicture))
 					{
+						this.oDCGrid.SetCellText((uint)oDCGrid.RowNo,1,oPopupEditDlg.Data);
 						SetStringAttribute(nItemID,nSection,cName,nAttribute,oPopupEditDlg.Data);
 					}
 				}
