@@ -89,13 +89,15 @@ namespace Classmate
 		}
 
 		/// <summary>
-		/// Fits the window around its controls and shows it modally: Show returns when it closes.
+		/// Fits the window around its controls and shows it modally: Show returns when it has
+		/// closed, and its form is released then, since it can't be shown again.
 		/// </summary>
 		public void Show(int nMode)
 		{
 			List<Control> aControls = this.oForm.Controls.Cast<Control>().ToList();
 			this.oForm.ClientSize = new Size(aControls.Max(o => o.Right) + 7, aControls.Max(o => o.Bottom) + 7);
 			this.oForm.ShowDialog(this.oOwner?.oForm);
+			this.oForm.Dispose();
 		}
 
 		public void UpdateWindow() => this.oForm.Update();
@@ -507,7 +509,7 @@ namespace Classmate
 	/// edits it: 2 toggles and 3 pops up (both only raise EditBeginning, the owner does the rest),
 	/// 4 shows the spinner; with 0 only EditCell starts the text edit. Every edit raises
 	/// OnListViewItemChange with EditBeginning first; the text edit and the spinner raise it again
-	/// with EditEnding when Enter or leaving ends them, EditCanceled too when Escape does.
+	/// with EditEnding when Enter or leaving them ends them, EditCanceled too when Escape does.
 	/// </summary>
 	public class cGrid : cControl
 	{
@@ -532,13 +534,6 @@ namespace Classmate
 			foreach (cControl oEditor in new cControl[] { this.Edit, this.ExtEditControl })
 			{
 				oEditor.oControl.Visible = false;
-				oEditor.oControl.KeyDown += (s, e) =>
-				{
-					if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
-					{
-						this.EditEnd(e.KeyCode == Keys.Escape);
-					}
-				};
 				oEditor.oControl.Leave += (s, e) => this.EditEnd(false);
 				this.oView.Controls.Add(oEditor.oControl);
 			}
@@ -646,11 +641,22 @@ namespace Classmate
 
 		/// <summary>
 		/// Hands the grid's keys to its owner as OnListViewKeyDown; Enter then starts the current
-		/// column's edit instead of moving down.
+		/// column's edit instead of moving down. Enter and Escape in an editor reach the grid as
+		/// dialog keys and end the edit.
 		/// </summary>
 		class GridView : DataGridView
 		{
 			internal cGrid oGrid;
+
+			protected override bool ProcessDialogKey(Keys keyData)
+			{
+				if (this.oGrid.oEditor == null || (keyData != Keys.Enter && keyData != Keys.Escape))
+				{
+					return base.ProcessDialogKey(keyData);
+				}
+				this.oGrid.EditEnd(keyData == Keys.Escape);
+				return true;
+			}
 
 			protected override void OnKeyDown(KeyEventArgs e)
 			{
@@ -661,16 +667,6 @@ namespace Classmate
 					return;
 				}
 				base.OnKeyDown(e);
-			}
-
-			protected override bool ProcessDialogKey(Keys keyData)
-			{
-				if (keyData != Keys.Enter)
-				{
-					return base.ProcessDialogKey(keyData);
-				}
-				this.OnKeyDown(new KeyEventArgs(keyData));
-				return true;
 			}
 		}
 	}

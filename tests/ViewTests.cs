@@ -1,5 +1,5 @@
 // Each test runs the program as a user does: Main opens the Report View window, and the steps act
-// on it from a timer inside its modal loop, one step a tick (../shared/NOTES.md).
+// on it one at a time, posted from a timer that still ticks inside modal windows (../shared/NOTES.md).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -94,7 +94,7 @@ public class ViewTests
 	static Control Named(string cName) => All(oMain).Single(o => o.Name == cName);
 	static Form Window(string cCaption) => Application.OpenForms.Cast<Form>().Single(o => o.Text == cCaption);
 	static void Click(string cName) => ((Button)Named(cName)).PerformClick();
-	static void Raise(Control oControl, string cMethod, EventArgs oArgs) => oControl.GetType().GetMethod(cMethod, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { oArgs.GetType() }, null).Invoke(oControl, new object[] { oArgs });
+	static void Raise(Control oControl, string cMethod, object oArg) => oControl.GetType().GetMethod(cMethod, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { oArg.GetType() }, null).Invoke(oControl, new[] { oArg });
 	static TreeView Tree => All(oMain).OfType<TreeView>().Single();
 	static DataGridView Grid => All(oMain).OfType<DataGridView>().Single();
 	static TextBox GridEdit => Grid.Controls.OfType<TextBox>().Single();
@@ -234,14 +234,14 @@ public class ViewTests
 			Select("Printer");
 			Press("Print Job Title", Keys.N);
 			GridEdit.AppendText("ew Title");
-			Raise(GridEdit, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+			Raise(GridEdit, "ProcessDialogKey", Keys.Enter);
 			Press("Export File Name", Keys.X);
-			Raise(GridEdit, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+			Raise(GridEdit, "ProcessDialogKey", Keys.Escape);
 			Select("Sections", "Section 1");
 			Press("Left Margin (TWIPS)", Keys.A);
 			Assert.Equal("1440", GridEdit.Text);
 			GridEdit.Text = "2x5001";
-			Raise(GridEdit, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+			Raise(GridEdit, "ProcessDialogKey", Keys.Enter);
 			Select("Printer");
 			Assert.Equal(new[] { "new Title", "orders.txt" }, new[] { Cell("Print Job Title"), Cell("Export File Name") });
 			Select("Sections", "Section 1");
@@ -330,7 +330,7 @@ public class ViewTests
 			Assert.Equal(new[] { 0m, 2m, 1m }, new[] { Spinner.Minimum, Spinner.Maximum, Spinner.Value });
 			Spinner.UpButton();
 			Spinner.UpButton();
-			Raise(Spinner, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+			Raise(Spinner, "ProcessDialogKey", Keys.Enter);
 			Assert.Equal("2", Cell("Preview Zoom Mode"));
 			Select("Report");
 			Select("Printer");
