@@ -80,7 +80,7 @@ namespace ReportPro3
 						else if (aWords[0] == "Variable")
 						{
 							this.Variables(uint.Parse(aWords[1])).Add(aWords[2]);
-							this.aAttributes[cHeader + "|13002"] = aWords[2];
+							this.Set(cHeader, 13002, aWords[2]);
 						}
 					}
 					else if (cHeader != null && cLine.Contains("="))
@@ -93,11 +93,11 @@ namespace ReportPro3
 			{
 				this.IsValid = false;
 			}
-			this.aAttributes["Report|10002"] = cFile;
-			this.aAttributes["Report|10004"] = nSections.ToString();
+			this.Set("Report", 10002, cFile);
+			this.Set("Report", 10004, nSections.ToString());
 			foreach (KeyValuePair<uint, List<string>> oSection in this.aVariables)
 			{
-				this.aAttributes["Section " + oSection.Key + "|12012"] = oSection.Value.Count.ToString();
+				this.Set("Section " + oSection.Key, 12012, oSection.Value.Count.ToString());
 			}
 		}
 
@@ -116,13 +116,13 @@ namespace ReportPro3
 		public bool GetTableStringAttribute(uint nSection, string cTable, uint nAttribute, ref string cValue) => this.Get("Table " + nSection + " " + cTable, nAttribute, ref cValue);
 		public bool GetVariableStringAttribute(uint nSection, string cVariable, uint nAttribute, ref string cValue) => this.Get(this.Variable(nSection, cVariable), nAttribute, ref cValue);
 
-		public void SetReportStringAttribute(uint nAttribute, string cValue) => this.aAttributes["Report|" + nAttribute] = cValue;
-		public void SetReportIntAttribute(uint nAttribute, int nValue) => this.aAttributes["Report|" + nAttribute] = nValue.ToString();
-		public void SetSectionStringAttribute(uint nSection, uint nAttribute, string cValue) => this.aAttributes["Section " + nSection + "|" + nAttribute] = cValue;
-		public void SetSectionIntAttribute(uint nSection, uint nAttribute, int nValue) => this.aAttributes["Section " + nSection + "|" + nAttribute] = nValue.ToString();
-		public void SetTableStringAttribute(uint nSection, string cTable, uint nAttribute, string cValue) => this.aAttributes["Table " + nSection + " " + cTable + "|" + nAttribute] = cValue;
-		public void SetTableIntAttribute(uint nSection, string cTable, uint nAttribute, int nValue) => this.aAttributes["Table " + nSection + " " + cTable + "|" + nAttribute] = nValue.ToString();
-		public void SetVariableStringAttribute(uint nSection, string cVariable, uint nAttribute, string cValue) => this.aAttributes[this.Variable(nSection, cVariable) + "|" + nAttribute] = cValue;
+		public void SetReportStringAttribute(uint nAttribute, string cValue) => this.Set("Report", nAttribute, cValue);
+		public void SetReportIntAttribute(uint nAttribute, int nValue) => this.Set("Report", nAttribute, nValue.ToString());
+		public void SetSectionStringAttribute(uint nSection, uint nAttribute, string cValue) => this.Set("Section " + nSection, nAttribute, cValue);
+		public void SetSectionIntAttribute(uint nSection, uint nAttribute, int nValue) => this.Set("Section " + nSection, nAttribute, nValue.ToString());
+		public void SetTableStringAttribute(uint nSection, string cTable, uint nAttribute, string cValue) => this.Set("Table " + nSection + " " + cTable, nAttribute, cValue);
+		public void SetTableIntAttribute(uint nSection, string cTable, uint nAttribute, int nValue) => this.Set("Table " + nSection + " " + cTable, nAttribute, nValue.ToString());
+		public void SetVariableStringAttribute(uint nSection, string cVariable, uint nAttribute, string cValue) => this.Set(this.Variable(nSection, cVariable), nAttribute, cValue);
 
 		public void Print() => this.Run("Print", " on " + this.ReportText(11027));
 		public void Preview() => this.Run("Preview", "");
@@ -146,6 +146,8 @@ namespace ReportPro3
 			cValue = cValue ?? "";
 			return lFound;
 		}
+
+		void Set(string cHeader, uint nAttribute, string cValue) => this.aAttributes[cHeader + "|" + nAttribute] = cValue;
 
 		bool Get(string cHeader, uint nAttribute, ref int nValue)
 		{

@@ -123,6 +123,16 @@ public class ViewTests
 		Tree.SelectedNode = oNode;
 	}
 
+	/// <summary>
+	/// Answers a dialog with one text field: types cText into it and presses cButton.
+	/// </summary>
+	static void Answer(string cCaption, string cText, string cButton)
+	{
+		Form oDialog = Window(cCaption);
+		All(oDialog).OfType<TextBox>().Single().Text = cText;
+		All(oDialog).OfType<Button>().Single(o => o.Text == cButton).PerformClick();
+	}
+
 	static DataGridViewRow Row(string cCaption) => Grid.Rows.Cast<DataGridViewRow>().Single(o => (string)o.Cells[0].Value == cCaption);
 	static string Cell(string cCaption) => (string)Row(cCaption).Cells[1].Value;
 
@@ -272,12 +282,7 @@ public class ViewTests
 		{
 			Select("Sections", "Section 1");
 			Press("Filter", Keys.Enter);
-		}, () =>
-		{
-			Form oDialog = Window("Filter");
-			All(oDialog).OfType<TextBox>().Single().Text = "CUSTOMER->BALANCE > 0";
-			All(oDialog).OfType<Button>().Single(o => o.Text == "OK").PerformClick();
-		}, () =>
+		}, () => Answer("Filter", "CUSTOMER->BALANCE > 0", "OK"), () =>
 		{
 			Assert.Equal("CUSTOMER->BALANCE > 0", Cell("Filter"));
 			Select("Printer");
@@ -289,18 +294,12 @@ public class ViewTests
 	[Fact]
 	public void PopupEditorSavesOnOkOnly()
 	{
-		Action<string, string> Answer = (cButton, cText) =>
-		{
-			Form oDialog = Window("Edit - Where (filter portion)");
-			All(oDialog).OfType<TextBox>().Single().Text = cText;
-			((Button)All(oDialog).Single(o => o.Name == cButton)).PerformClick();
-		};
 		Run(true,
 			() => Select("Sections", "Section 1", "Tables", "CUSTOMER", "ORDERS"),
 			() => Press("Where (filter portion)", Keys.Enter),
-			() => Answer("OKBTN", "ORDERS.TOTAL > 100"),
+			() => Answer("Edit - Where (filter portion)", "ORDERS.TOTAL > 100", "OK"),
 			() => Press("Where (filter portion)", Keys.Enter),
-			() => Answer("CANCELBTN", "dropped"),
+			() => Answer("Edit - Where (filter portion)", "dropped", "Cancel"),
 			() =>
 			{
 				Assert.Equal("ORDERS.TOTAL > 100", Cell("Where (filter portion)"));
@@ -341,22 +340,16 @@ public class ViewTests
 	[Fact]
 	public void PrinterDialogsChooseThePrinter()
 	{
-		Action<string, string> Answer = (cCaption, cButton) =>
-		{
-			Form oDialog = Window(cCaption);
-			All(oDialog).OfType<TextBox>().Single().Text = "Laser " + cCaption;
-			All(oDialog).OfType<Button>().Single(o => o.Text == cButton).PerformClick();
-		};
 		Run(true,
 			() => Select("Printer"),
 			() => Click("PRINTDLGBTN"),
-			() => Answer("Print", "OK"),
+			() => Answer("Print", "Laser Print", "OK"),
 			() => Assert.Equal("Laser Print", Cell("Printer")),
 			() => Click("PRINTERSETUPDLGBTN"),
-			() => Answer("Printer Setup", "Cancel"),
+			() => Answer("Printer Setup", "Laser Printer Setup", "Cancel"),
 			() => Assert.Equal("Laser Print", Cell("Printer")),
 			() => Click("PRINTERSETUPDLGBTN"),
-			() => Answer("Printer Setup", "OK"),
+			() => Answer("Printer Setup", "Laser Printer Setup", "OK"),
 			() => Assert.Equal("Laser Printer Setup", Cell("Printer")),
 			Close);
 	}
