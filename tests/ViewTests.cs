@@ -227,6 +227,8 @@ public class ViewTests
 			Assert.Equal("ORDERS.TOTAL > 0", Cell("Where (filter portion)"));
 			Select("Sections", "Section 1", "Tables", "CUSTOMER", "ORDERS", "SQL Tables", "PRODUCTS");
 			Assert.Equal("PRODUCTS", Cell("Table"));
+			Select("Sections", "Section 1", "Tables", "CUSTOMER", "ITEMS");
+			Assert.Equal("ITEMS", Cell("Table"));
 			Select("Sections", "Section 2", "Tables", "STAFF");
 			Assert.Equal("hr.env", Cell("Environment File"));
 			Select("Sections", "Section 1", "Variables", "COUNT");
