@@ -53,19 +53,16 @@ namespace XSharp
 namespace XSharp.Core
 {
 	/// <summary>
-	/// The runtime settings that the application sets at start-up; they are kept, nothing here
-	/// reads them.
+	/// The runtime settings that the application sets at start-up; nothing here reads them, so
+	/// setting them does nothing.
 	/// </summary>
 	public static class Functions
 	{
-		static bool lAnsi, lCentury, lDeleted;
-		static string cCollation;
-		static int nEpoch;
-		public static void SetAnsi(bool lValue) { lAnsi = lValue; }
-		public static void SetCentury(bool lValue) { lCentury = lValue; }
-		public static void SetDeleted(bool lValue) { lDeleted = lValue; }
-		public static void SetCollation(string cValue) { cCollation = cValue; }
-		public static void SetEpoch(int nValue) { nEpoch = nValue; }
+		public static void SetAnsi(bool lValue) { }
+		public static void SetCentury(bool lValue) { }
+		public static void SetDeleted(bool lValue) { }
+		public static void SetCollation(string cValue) { }
+		public static void SetEpoch(int nValue) { }
 	}
 }
 

@@ -377,7 +377,7 @@ public class ViewTests
 	public void ShowEventsShowsTheReportEvents()
 	{
 		List<string> aMessages = new List<string>();
-		Action Answer = () =>
+		Action Dismiss = () =>
 		{
 			Form oBox = Window("Event Triggered!");
 			aMessages.Add((string)oBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oBox));
@@ -389,8 +389,8 @@ public class ViewTests
 			NoBox,
 			() => ((CheckBox)Named("EVENTSBTN")).Checked = true,
 			() => Click("PRINTBTN"),
-			Answer,
-			Answer,
+			Dismiss,
+			Dismiss,
 			NoBox,
 			Close);
 		Assert.Equal(new[] { "The OnReportStart() event was fired.", "The OnReportEnd() event was fired.\r\n\r\nThe report successfully completed." }, aMessages);
