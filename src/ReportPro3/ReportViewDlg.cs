@@ -1,6 +1,7 @@
 using System;
 using XSharp;
 using Classmate;
+using static ReportPro3_ReportView.Functions;
 namespace ReportPro3
 {
 	public partial class ReportViewDlg : cDialog 
@@ -134,23 +135,23 @@ namespace ReportPro3
 			this.oDCGrid.DeleteAllItems();
 			aInfo = (__Array)oTreeViewItem.VALUE;
 			nItemID=(int)aInfo[0];
-			if (nItemID == 1)
+			if (nItemID == RIT_REPORT)
 			{
 				this.LoadReportInfo();
 			}
-			else if (nItemID == 2)
+			else if (nItemID == RIT_PRINTER)
 			{
 				this.LoadPrinterInfo();
 			}
-			else if (nItemID == 3)
+			else if (nItemID == RIT_SECTION)
 			{
 				this.LoadSectionInfo(aInfo);
 			}
-			else if (nItemID == 4)
+			else if (nItemID == RIT_TABLE)
 			{
 				this.LoadTableInfo(aInfo);
 			}
-			else if (nItemID == 5)
+			else if (nItemID == RIT_VARIABLE)
 			{
 				this.LoadVariableInfo(aInfo);
 			}
@@ -164,35 +165,35 @@ namespace ReportPro3
 			string cData="";
 			int nData = default(int);
 			oReport.GetReportStringAttribute(11027u,ref cData);
-			this.AddItem2Grid("Printer",cData,11027,-1,__Usual._NIL);
+			this.AddItem2Grid("Printer",cData,11027,EO_NEVER,__Usual._NIL);
 			oReport.GetReportStringAttribute(11021u,ref cData);
-			this.AddItem2Grid("Print Job Title",cData,11021,2,__Usual._NIL);
+			this.AddItem2Grid("Print Job Title",cData,11021,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11025u,ref cData);
-			this.AddItem2Grid("Print To File Name",cData,11025,2,__Usual._NIL);
+			this.AddItem2Grid("Print To File Name",cData,11025,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11020u,ref cData);
-			this.AddItem2Grid("Printing Dialog Caption",cData,11020,2,__Usual._NIL);
+			this.AddItem2Grid("Printing Dialog Caption",cData,11020,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11022u,ref cData);
-			this.AddItem2Grid("Printing Dialog Message 1",cData,11022,2,__Usual._NIL);
+			this.AddItem2Grid("Printing Dialog Message 1",cData,11022,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11023u,ref cData);
-			this.AddItem2Grid("Printing Dialog Message 2",cData,11023,2,__Usual._NIL);
+			this.AddItem2Grid("Printing Dialog Message 2",cData,11023,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11016u,ref cData);
-			AddItem2Grid("Modal Preview",cData,11016,3,__Usual._NIL);
+			AddItem2Grid("Modal Preview",cData,11016,EO_LOGIC,__Usual._NIL);
 			oReport.GetReportStringAttribute(11015u,ref cData);
-			AddItem2Grid("Preview Caption",cData,11015,2,__Usual._NIL);
+			AddItem2Grid("Preview Caption",cData,11015,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11017u,ref cData);
-			AddItem2Grid("Preview No Zoom",cData,11017,3,__Usual._NIL);
+			AddItem2Grid("Preview No Zoom",cData,11017,EO_LOGIC,__Usual._NIL);
 			oReport.GetReportIntAttribute(11019u,ref nData);
 			// The spinner range is stored as cargo and applied in OnListViewItemChange: 0..2 for
 			// zoom mode here, and 1..2 for panes below.
-			AddItem2Grid("Preview Zoom Mode",XSharp.RT.Functions.AsString(nData),11019,5,new __Array(new __Usual[]{0,2}));
+			AddItem2Grid("Preview Zoom Mode",XSharp.RT.Functions.AsString(nData),11019,EO_SPINNER,new __Array(new __Usual[]{0,2}));
 			oReport.GetReportIntAttribute(11018u,ref nData);
-			AddItem2Grid("Preview Panes",XSharp.RT.Functions.AsString(nData),11018,5,new __Array(new __Usual[]{1,2}));
+			AddItem2Grid("Preview Panes",XSharp.RT.Functions.AsString(nData),11018,EO_SPINNER,new __Array(new __Usual[]{1,2}));
 			oReport.GetReportStringAttribute(11007u,ref cData);
-			AddItem2Grid("Export File Name",cData,11007,2,__Usual._NIL);
+			AddItem2Grid("Export File Name",cData,11007,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11006u,ref cData);
-			AddItem2Grid("Export Dialog Caption",cData,11006,2,__Usual._NIL);
+			AddItem2Grid("Export Dialog Caption",cData,11006,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetReportStringAttribute(11008u,ref cData);
-			AddItem2Grid("Export Dialog Message",cData,11008,2,__Usual._NIL);
+			AddItem2Grid("Export Dialog Message",cData,11008,EO_INPLACEEDIT,__Usual._NIL);
 			return ;
 		}
 		
@@ -200,13 +201,13 @@ namespace ReportPro3
 		{
 			string cData="";
 			oReport.GetReportStringAttribute(10003u,ref cData);
-			AddItem2Grid("Title",cData,10003,-1,__Usual._NIL);
+			AddItem2Grid("Title",cData,10003,EO_NEVER,__Usual._NIL);
 			oReport.GetReportStringAttribute(10001u,ref cData);
-			this.AddItem2Grid("Description",cData,10001,4,true);
+			this.AddItem2Grid("Description",cData,10001,EO_POPUPEDIT,true);
 			oReport.GetReportStringAttribute(10000u,ref cData);
-			AddItem2Grid("Connected to datasource(s)",cData,10000,-1,__Usual._NIL);
+			AddItem2Grid("Connected to datasource(s)",cData,10000,EO_NEVER,__Usual._NIL);
 			oReport.GetReportStringAttribute(10005u,ref cData);
-			AddItem2Grid("Supports 1 of N",cData,10005,3,__Usual._NIL);
+			AddItem2Grid("Supports 1 of N",cData,10005,EO_LOGIC,__Usual._NIL);
 			return ;
 		}
 		
@@ -221,33 +222,33 @@ namespace ReportPro3
 			// use edit option 2 with picture "9999". Those margin IDs (12000, 12003, 12008, 12011)
 			// are also listed by number in OnListViewItemChange, so both places must change
 			// together.
-			this.AddItem2Grid("Paper Size (DMPAPER_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12006,-1,__Usual._NIL);
+			this.AddItem2Grid("Paper Size (DMPAPER_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12006,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12007u,ref nData);
-			this.AddItem2Grid("Paper Width (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12007,-1,__Usual._NIL);
+			this.AddItem2Grid("Paper Width (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12007,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12005u,ref nData);
-			this.AddItem2Grid("Paper Length (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12005,-1,__Usual._NIL);
+			this.AddItem2Grid("Paper Length (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12005,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionStringAttribute((uint)nSection,12002u,ref cData);
 			// This row is registered under attribute 12005, the paper length ID, not 12002 where
 			// the value was read. It is read-only, so that ID is never written back.
-			this.AddItem2Grid("Landscape",cData,12005,-1,__Usual._NIL);
+			this.AddItem2Grid("Landscape",cData,12005,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12004u,ref nData);
-			this.AddItem2Grid("Paper Bin (DMBIN_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12004,-1,__Usual._NIL);
+			this.AddItem2Grid("Paper Bin (DMBIN_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12004,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12003u,ref nData);
-			this.AddItem2Grid("Left Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12003,2,"9999");
+			this.AddItem2Grid("Left Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12003,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12011u,ref nData);
-			this.AddItem2Grid("Top Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12011,2,"9999");
+			this.AddItem2Grid("Top Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12011,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12008u,ref nData);
-			this.AddItem2Grid("Right Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12008,2,"9999");
+			this.AddItem2Grid("Right Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12008,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12000u,ref nData);
-			this.AddItem2Grid("Bottom Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12000,2,"9999");
+			this.AddItem2Grid("Bottom Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12000,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionStringAttribute((uint)nSection,12001u,ref cData);
 			// Filter and the other expression rows pass a cargo of 1 or 0, which the expression
 			// builder receives as an int argument.
-			this.AddItem2Grid("Filter",cData,12001,1,1);
+			this.AddItem2Grid("Filter",cData,12001,EO_EXPBUILDER,1);
 			oReport.GetSectionStringAttribute((uint)nSection,12009u,ref cData);
-			this.AddItem2Grid("Sort Order",cData,12009,2,__Usual._NIL);
+			this.AddItem2Grid("Sort Order",cData,12009,EO_INPLACEEDIT,__Usual._NIL);
 			oReport.GetSectionStringAttribute((uint)nSection,12010u,ref cData);
-			this.AddItem2Grid("Unique Sort Order",cData,12010,3,__Usual._NIL);
+			this.AddItem2Grid("Unique Sort Order",cData,12010,EO_LOGIC,__Usual._NIL);
 			return ;
 		}
 		
@@ -265,64 +266,64 @@ namespace ReportPro3
 			if (cRDD == "rpRDDTable")
 			{
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1001u,ref cData);
-				AddItem2Grid("RDD",cData,1001,-1,__Usual._NIL);
+				AddItem2Grid("RDD",cData,1001,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1007u,ref cData);
-				AddItem2Grid("DBF File",cData,1007,-1,__Usual._NIL);
+				AddItem2Grid("DBF File",cData,1007,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1003u,ref cData);
-				AddItem2Grid("Index File",cData,1003,-1,__Usual._NIL);
+				AddItem2Grid("Index File",cData,1003,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1004u,ref cData);
-				AddItem2Grid("Index Tag",cData,1004,-1,__Usual._NIL);
+				AddItem2Grid("Index Tag",cData,1004,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1005u,ref cData);
-				AddItem2Grid("Seek Expression",cData,1005,1,0);
+				AddItem2Grid("Seek Expression",cData,1005,EO_EXPBUILDER,0);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1008u,ref cData);
-				AddItem2Grid("While Expression",cData,1008,1,1);
+				AddItem2Grid("While Expression",cData,1008,EO_EXPBUILDER,1);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,1002u,ref cData);
-				AddItem2Grid("Table Filter",cData,1002,1,1);
+				AddItem2Grid("Table Filter",cData,1002,EO_EXPBUILDER,1);
 			}
 			else if (cRDD == "rpSQLQuery")
 			{
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2000u,ref cData);
-				AddItem2Grid("ODBC Source",cData,2000,-1,__Usual._NIL);
+				AddItem2Grid("ODBC Source",cData,2000,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2009u,ref cData);
-				AddItem2Grid("Null As Default Value",cData,2009,3,__Usual._NIL);
+				AddItem2Grid("Null As Default Value",cData,2009,EO_LOGIC,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2012u,ref cData);
-				AddItem2Grid("User Defined Columns",cData,2012,-1,__Usual._NIL);
+				AddItem2Grid("User Defined Columns",cData,2012,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2003u,ref cData);
-				AddItem2Grid("Distinct",cData,2003,3,__Usual._NIL);
+				AddItem2Grid("Distinct",cData,2003,EO_LOGIC,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2005u,ref cData);
-				AddItem2Grid("From",cData,2005,-1,__Usual._NIL);
+				AddItem2Grid("From",cData,2005,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2010u,ref cData);
-				AddItem2Grid("Where (relational portion)",cData,2010,-1,__Usual._NIL);
+				AddItem2Grid("Where (relational portion)",cData,2010,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2004u,ref cData);
-				AddItem2Grid("Where (filter portion)",cData,2004,4,false);
+				AddItem2Grid("Where (filter portion)",cData,2004,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2006u,ref cData);
-				AddItem2Grid("Group by",cData,2006,4,false);
+				AddItem2Grid("Group by",cData,2006,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2007u,ref cData);
-				AddItem2Grid("Having",cData,2007,4,false);
+				AddItem2Grid("Having",cData,2007,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2011u,ref cData);
-				AddItem2Grid("Union",cData,2011,4,false);
+				AddItem2Grid("Union",cData,2011,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2008u,ref cData);
-				AddItem2Grid("Order by",cData,2008,4,false);
+				AddItem2Grid("Order by",cData,2008,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,2002u,ref cData);
-				AddItem2Grid("Delimiter",cData,2002,-1,__Usual._NIL);
+				AddItem2Grid("Delimiter",cData,2002,EO_NEVER,__Usual._NIL);
 			}
 			else if (cRDD == "rpSQLTable")
 			{
 				oReport.GetTableStringAttribute((uint)nSection,cTable,3000u,ref cData);
-				AddItem2Grid("Table",cData,3000,-1,__Usual._NIL);
+				AddItem2Grid("Table",cData,3000,EO_NEVER,__Usual._NIL);
 			}
 			else if (cRDD == "rpJasQuery")
 			{
 				oReport.GetTableStringAttribute((uint)nSection,cTable,4000u,ref cData);
-				AddItem2Grid("Database",cData,4000,-1,__Usual._NIL);
+				AddItem2Grid("Database",cData,4000,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,4001u,ref cData);
-				AddItem2Grid("Environment File",cData,4001,-1,__Usual._NIL);
+				AddItem2Grid("Environment File",cData,4001,EO_NEVER,__Usual._NIL);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,4006u,ref cData);
-				AddItem2Grid("ODQL Where",cData,4006,4,false);
+				AddItem2Grid("ODQL Where",cData,4006,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,4003u,ref cData);
-				AddItem2Grid("ODQL Pre-query statements",cData,4003,4,false);
+				AddItem2Grid("ODQL Pre-query statements",cData,4003,EO_POPUPEDIT,false);
 				oReport.GetTableStringAttribute((uint)nSection,cTable,4002u,ref cData);
-				AddItem2Grid("ODQL Post-query statements",cData,4002,4,false);
+				AddItem2Grid("ODQL Post-query statements",cData,4002,EO_POPUPEDIT,false);
 			}
 			return ;
 		}
@@ -388,13 +389,13 @@ namespace ReportPro3
 			nSection=(int)aInfo[1];
 			cVariable=(string)aInfo[2];
 			oReport.GetVariableStringAttribute((uint)nSection,cVariable,13003u,ref cData);
-			AddItem2Grid("Reset At",cData,13003,-1,__Usual._NIL);
+			AddItem2Grid("Reset At",cData,13003,EO_NEVER,__Usual._NIL);
 			oReport.GetVariableStringAttribute((uint)nSection,cVariable,13001u,ref cData);
-			AddItem2Grid("Initialization Expression",cData,13001,1,0);
+			AddItem2Grid("Initialization Expression",cData,13001,EO_EXPBUILDER,0);
 			oReport.GetVariableStringAttribute((uint)nSection,cVariable,13005u,ref cData);
-			AddItem2Grid("Update At",cData,13005,-1,__Usual._NIL);
+			AddItem2Grid("Update At",cData,13005,EO_NEVER,__Usual._NIL);
 			oReport.GetVariableStringAttribute((uint)nSection,cVariable,13004u,ref cData);
-			AddItem2Grid("Update Expression",cData,13004,1,0);
+			AddItem2Grid("Update Expression",cData,13004,EO_EXPBUILDER,0);
 			return ;
 		}
 		
@@ -458,7 +459,7 @@ namespace ReportPro3
 				nEditOption=(int)((__Array)oListViewItem.VALUE)[1];
 				cPicture=((__Array)oListViewItem.VALUE)[2];
 				
-				if (nEditOption == 1)
+				if (nEditOption == EO_EXPBUILDER)
 				{
 					// The cargo is cast to int, so option-1 rows must carry an integer cargo.
 					if (oReport.ExpressionBuilder(this,(uint)nSection,cText,ref cValue,true,(int)(cPicture),true,true,true))
@@ -467,7 +468,7 @@ namespace ReportPro3
 						SetStringAttribute(nItemID,nSection,cName,nAttribute,cValue);
 					}
 				}
-				else if (nEditOption == 2)
+				else if (nEditOption == EO_INPLACEEDIT)
 				{
 					oEditControl=(cGridEdit)this.oDCGrid.Edit;
 					if (!XSharp.RT.Functions.Empty(cPicture))
@@ -481,14 +482,14 @@ namespace ReportPro3
 						oEditControl.Value=XSharp.RT.Functions.Val(cValue);
 					}
 				}
-				else if (nEditOption == 3)
+				else if (nEditOption == EO_LOGIC)
 				{
 					// Any value other than "Y", including an empty one, toggles to "Y".
 					cValue=((cValue == "Y") ? "N" : "Y");
 					this.oDCGrid.SetCellText((uint)oDCGrid.RowNo,1,cValue);
 					SetStringAttribute(nItemID,nSection,cName,nAttribute,cValue);
 				}
-				else if (nEditOption == 4)
+				else if (nEditOption == EO_POPUPEDIT)
 				{
 					oPopupEditDlg=new PopupEditDlg(this);
 					if (oPopupEditDlg.InitParams(cText,cValue,cPicture))
@@ -497,7 +498,7 @@ namespace ReportPro3
 						SetStringAttribute(nItemID,nSection,cName,nAttribute,oPopupEditDlg.Data);
 					}
 				}
-				else if (nEditOption == 5)
+				else if (nEditOption == EO_SPINNER)
 				{
 					oSpinner=(cVerticalSpinner)this.oDCGrid.ExtEditControl;
 					// The cargo must be a two-element {min, max} array; LoadPrinterInfo supplies
@@ -515,7 +516,7 @@ namespace ReportPro3
 				nAttribute=(int)((__Array)oListViewItem.VALUE)[0];
 				nEditOption=(int)((__Array)oListViewItem.VALUE)[1];
 				
-				if (nEditOption == 2)
+				if (nEditOption == EO_INPLACEEDIT)
 				{
 					oEditControl=(cGridEdit)this.oDCGrid.Edit;
 					if (nAttribute == 12000 || nAttribute == 12003 || nAttribute == 12008 || nAttribute == 12011)
@@ -528,7 +529,7 @@ namespace ReportPro3
 						this.SetStringAttribute(nItemID,nSection,cName,nAttribute,oEditControl.TextValue);
 					}
 				}
-				else if (nEditOption == 5)
+				else if (nEditOption == EO_SPINNER)
 				{
 					oSpinner=(cVerticalSpinner)this.oDCGrid.ExtEditControl;
 					// For a variable node (kind 5), SetIntAttribute writes nothing.
@@ -548,15 +549,15 @@ namespace ReportPro3
 			{
 				aValue=(__Array)this.oDCGrid.GetItemValue((uint)oDCGrid.RowNo);
 				nEditOption=(int)aValue[1];
-				if (nEditOption == 4 || nEditOption == 1)
+				if (nEditOption == EO_POPUPEDIT || nEditOption == EO_EXPBUILDER)
 				{
 					this.oDCGrid.SetColumnExtEditOption(1,3);
 				}
-				else if (nEditOption == 3)
+				else if (nEditOption == EO_LOGIC)
 				{
 					this.oDCGrid.SetColumnExtEditOption(1,2);
 				}
-				else if (nEditOption == 5)
+				else if (nEditOption == EO_SPINNER)
 				{
 					this.oDCGrid.SetColumnExtEditOption(1,4);
 				}
@@ -576,7 +577,7 @@ namespace ReportPro3
 			if (this.oDCGrid.ColumnNo == 1)
 			{
 				aValue=(__Array)this.oDCGrid.GetItemValue((uint)oDCGrid.RowNo);
-				if ((int)aValue[1] == 2)
+				if ((int)aValue[1] == EO_INPLACEEDIT)
 				{
 					nKeyCode=oEvent.KeyCode;
 					// Digits, letters, numpad digits and backspace open the editor. The key is
@@ -770,7 +771,7 @@ namespace ReportPro3
 				{
 					// The printer grid is only reloaded when the Printer node is showing, so that
 					// the new printer settings appear.
-					if ((int)((__Array)oTreeViewItem.VALUE)[0] == 2)
+					if ((int)((__Array)oTreeViewItem.VALUE)[0] == RIT_PRINTER)
 					{
 						this.oDCGrid.DeleteAllItems();
 						this.LoadPrinterInfo();
@@ -787,7 +788,7 @@ namespace ReportPro3
 			{
 				if ((oTreeViewItem=oDCTreeView.GetSelectedItem()) != null)
 				{
-					if ((int)((__Array)oTreeViewItem.VALUE)[0] == 2)
+					if ((int)((__Array)oTreeViewItem.VALUE)[0] == RIT_PRINTER)
 					{
 						this.oDCGrid.DeleteAllItems();
 						this.LoadPrinterInfo();
@@ -851,19 +852,19 @@ namespace ReportPro3
 		public virtual void SetIntAttribute(int nItemID, int nSection, string cName, int nAttribute, int nValue)
 		{
 			// Report and printer nodes both map to report-level attributes.
-			if (nItemID == 1 || nItemID == 2)
+			if (nItemID == RIT_REPORT || nItemID == RIT_PRINTER)
 			{
 				oReport.SetReportIntAttribute((uint)nAttribute,nValue);
 			}
-			else if (nItemID == 3)
+			else if (nItemID == RIT_SECTION)
 			{
 				oReport.SetSectionIntAttribute((uint)nSection,(uint)nAttribute,nValue);
 			}
-			else if (nItemID == 4)
+			else if (nItemID == RIT_TABLE)
 			{
 				oReport.SetTableIntAttribute((uint)nSection,cName,(uint)nAttribute,nValue);
 			}
-			else if (nItemID == 5)
+			else if (nItemID == RIT_VARIABLE)
 			{
 			}
 			return ;
@@ -874,19 +875,19 @@ namespace ReportPro3
 			// Routes the write by tree node kind: report-level for kinds 1 and 2, section for 3,
 			// table for 4 and variable for 5. Section and name come from the node that was
 			// selected when the edit happened.
-			if (nItemID == 1 || nItemID == 2)
+			if (nItemID == RIT_REPORT || nItemID == RIT_PRINTER)
 			{
 				oReport.SetReportStringAttribute((uint)nAttribute,cValue);
 			}
-			else if (nItemID == 3)
+			else if (nItemID == RIT_SECTION)
 			{
 				oReport.SetSectionStringAttribute((uint)nSection,(uint)nAttribute,cValue);
 			}
-			else if (nItemID == 4)
+			else if (nItemID == RIT_TABLE)
 			{
 				oReport.SetTableStringAttribute((uint)nSection,cName,(uint)nAttribute,cValue);
 			}
-			else if (nItemID == 5)
+			else if (nItemID == RIT_VARIABLE)
 			{
 				oReport.SetVariableStringAttribute((uint)nSection,cName,(uint)nAttribute,cValue);
 			}
