@@ -222,25 +222,25 @@ namespace ReportPro3
 			// use edit option 2 with picture "9999". Those margin IDs (12000, 12003, 12008, 12011)
 			// are also listed by number in OnListViewItemChange, so both places must change
 			// together.
-			this.AddItem2Grid("Paper Size (DMPAPER_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12006,EO_NEVER,__Usual._NIL);
+			this.AddItem2Grid("Paper Size (DMPAPER_XXX Constant)",Classmate_Function.Functions.Int2Str(nData),12006,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12007u,ref nData);
-			this.AddItem2Grid("Paper Width (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12007,EO_NEVER,__Usual._NIL);
+			this.AddItem2Grid("Paper Width (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12007,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12005u,ref nData);
-			this.AddItem2Grid("Paper Length (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12005,EO_NEVER,__Usual._NIL);
+			this.AddItem2Grid("Paper Length (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12005,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionStringAttribute((uint)nSection,12002u,ref cData);
 			// This row is registered under attribute 12005, the paper length ID, not 12002 where
 			// the value was read. It is read-only, so that ID is never written back.
 			this.AddItem2Grid("Landscape",cData,12005,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12004u,ref nData);
-			this.AddItem2Grid("Paper Bin (DMBIN_XXX Constant)",Classmate_Function.Functions.Int2Str((int)(nData)),12004,EO_NEVER,__Usual._NIL);
+			this.AddItem2Grid("Paper Bin (DMBIN_XXX Constant)",Classmate_Function.Functions.Int2Str(nData),12004,EO_NEVER,__Usual._NIL);
 			oReport.GetSectionIntAttribute((uint)nSection,12003u,ref nData);
-			this.AddItem2Grid("Left Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12003,EO_INPLACEEDIT,"9999");
+			this.AddItem2Grid("Left Margin (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12003,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12011u,ref nData);
-			this.AddItem2Grid("Top Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12011,EO_INPLACEEDIT,"9999");
+			this.AddItem2Grid("Top Margin (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12011,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12008u,ref nData);
-			this.AddItem2Grid("Right Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12008,EO_INPLACEEDIT,"9999");
+			this.AddItem2Grid("Right Margin (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12008,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionIntAttribute((uint)nSection,12000u,ref nData);
-			this.AddItem2Grid("Bottom Margin (TWIPS)",Classmate_Function.Functions.Int2Str((int)(nData)),12000,EO_INPLACEEDIT,"9999");
+			this.AddItem2Grid("Bottom Margin (TWIPS)",Classmate_Function.Functions.Int2Str(nData),12000,EO_INPLACEEDIT,"9999");
 			oReport.GetSectionStringAttribute((uint)nSection,12001u,ref cData);
 			// Filter and the other expression rows pass a cargo of 1 or 0, which the expression
 			// builder receives as an int argument.
@@ -350,7 +350,7 @@ namespace ReportPro3
 			oReport.GetReportIntAttribute(10004u,ref nSections);
 			for (nSection = 1; nSection <= nSections; nSection++)
 			{
-				oSectionItem=AddItem2TreeView(oTreeViewItem,"Section " + Classmate_Function.Functions.Int2Str((int)(nSection)),3,nSection,"");
+				oSectionItem=AddItem2TreeView(oTreeViewItem,"Section " + Classmate_Function.Functions.Int2Str(nSection),3,nSection,"");
 				
 				oTablesItem=AddItem2TreeView(oSectionItem,"Tables",0,0,"");
 				// A section has at most one root table, from attribute 12014. Every other table is
@@ -369,7 +369,7 @@ namespace ReportPro3
 					// Variables are looked up by their 1-based index as a string to get their name
 					// (13002). The node then stores that name, which LoadVariableInfo uses as the
 					// key.
-					oReport.GetVariableStringAttribute((uint)nSection,Classmate_Function.Functions.Int2Str((int)(nI)),13002u,ref cName);
+					oReport.GetVariableStringAttribute((uint)nSection,Classmate_Function.Functions.Int2Str(nI),13002u,ref cName);
 					AddItem2TreeView(oTablesItem,cName,5,nSection,cName);
 				}
 			}
@@ -402,7 +402,6 @@ namespace ReportPro3
 		public override int OnClose(cEvent oEvent)
 		{
 			cErrorBox oErrorBox;
-			int nResult = default(int);
 			// Returning 0 keeps the dialog open while the report refuses to close.
 			if (oReport != null)
 			{
@@ -413,8 +412,7 @@ namespace ReportPro3
 					return 0;
 				}
 			}
-			nResult=base.OnClose(oEvent);
-			return nResult;
+			return base.OnClose(oEvent);
 		}
 		
 		public override unsafe int OnGetMinMaxInfo(cEvent oEvent)
