@@ -16,7 +16,7 @@ static class WindowSymbols {
 	internal static readonly XSharp.__Symbol _exportbtn = new XSharp.__Symbol("EXPORTBTN");
 	internal static readonly XSharp.__Symbol _closebtn = new XSharp.__Symbol("CLOSEBTN");
 	/// <summary>
-	/// Symbol for the windows control; shares the uppercase naming rule.
+	/// Names the "WINDOWS" collation that start-up sets; shares the uppercase naming rule.
 	/// </summary>
 	internal static readonly XSharp.__Symbol _windows = new XSharp.__Symbol("WINDOWS");
 }
